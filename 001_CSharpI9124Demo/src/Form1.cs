@@ -187,7 +187,7 @@ namespace CSharp_I_9124_Demo
             Byte[] ModuleSN = new Byte[15];
             cbxSlotNo.Items.Clear();
 
-            Ret = I9124Api.I9124_TotalI9124Module(ref TotalModule, ModuleSN);
+            Ret = I9124Api.I9124_TotalI9124Module(out TotalModule, ModuleSN);
             if (Ret != 0) {
                 SetMessage("Error: GetTotalModules " + Ret);
                 return;
@@ -208,9 +208,8 @@ namespace CSharp_I_9124_Demo
         private void GetDllVer()
         {
             Ret = I9124Api.I9124_GetDLLVersion();
-            // Bit 8 is the major number, and the mask 0x0EFF keeps bits 0-7 and 9-11 as the minor.
-            // Ret = 0x0102 shows "1.2".
-            lbDllVer.Text = string.Format("DLL Ver: {0:X}.{1:X}", (Ret >> 8) & 0x01, (Ret & 0x0EFF));
+            // The high byte is the major number and the low byte the minor. Ret = 0x0102 shows "1.2".
+            lbDllVer.Text = string.Format("DLL Ver: {0:X}.{1:X}", (Ret >> 8) & 0xFF, (Ret & 0xFF));
         }
 
         #region run present
@@ -310,8 +309,8 @@ namespace CSharp_I_9124_Demo
             SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
             Ret = I9124Api.I9124_GetFirmwareVersion((byte)SlotNo);
             {
-                // Ret is decoded with the same bit split as the DLL version.
-                lbFirmwareVer.Text = string.Format("Firmware Ver: {0:X}.{1:X}", (Ret >> 8) & 0x01, (Ret & 0x0EFF));
+                // Ret is decoded with the same byte split as the DLL version.
+                lbFirmwareVer.Text = string.Format("Firmware Ver: {0:X}.{1:X}", (Ret >> 8) & 0xFF, (Ret & 0xFF));
                 lbFirmwareVer.BackColor = Color.SkyBlue;
             }
         }
@@ -384,8 +383,8 @@ namespace CSharp_I_9124_Demo
                     return;
                 }
                 else {
-                    SlotNo = reId;
                     Ret = I9124Api.I9124_CloseModule((byte)SlotNo);
+                    SlotNo = reId;
                     if (Ret != 0) {
                         SetMessage("Error: CloseModule " + Ret);
                     }
@@ -959,11 +958,11 @@ namespace CSharp_I_9124_Demo
 
         #region pbGetAttr
         /// <summary>
-        /// Decodes the whole of ByteArr as UTF-8.
+        /// Decodes the first ArrLen bytes of ByteArr as UTF-8.
         /// </summary>
         public String ByteArr2Str(Byte[] ByteArr, UInt32 ArrLen)
         {
-            String str = new String(System.Text.Encoding.UTF8.GetChars(ByteArr));
+            String str = new String(System.Text.Encoding.UTF8.GetChars(ByteArr, 0, (int)ArrLen));
 
             return str;
         }
