@@ -422,14 +422,19 @@ u32 I9124_ImportEEPROM(u8 SlotNo, u16 ListCount, const u8 *DesMACIDList, const u
 }
 
 /* A slave's inputs are the first bytes of its outputs on that connection, zero-filled. */
-u32 I9124_ReadInputData(u8 SlotNo, u8 DesMACID, u8 ConType, u16 *IOLen, u8 *IODATA)
+static u32 read_con(u8 SlotNo, u8 DesMACID, u8 ConType, int input, u16 *IOLen, u8 *IODATA)
 {
     CARD(SlotNo);
     Conn *k;
     if ((r = find_con(c, DesMACID, ConType, &k))) return r;
-    *IOLen = k->in;
-    memcpy(IODATA, k->data, k->in);
+    *IOLen = input ? k->in : k->out;
+    memcpy(IODATA, k->data, *IOLen);
     return 0;
+}
+
+u32 I9124_ReadInputData(u8 SlotNo, u8 DesMACID, u8 ConType, u16 *IOLen, u8 *IODATA)
+{
+    return read_con(SlotNo, DesMACID, ConType, 1, IOLen, IODATA);
 }
 
 u32 I9124_WriteOutputData(u8 SlotNo, u8 DesMACID, u8 ConType, u16 IOLen, const u8 *IODATA)
@@ -445,12 +450,7 @@ u32 I9124_WriteOutputData(u8 SlotNo, u8 DesMACID, u8 ConType, u16 IOLen, const u
 
 u32 I9124_ReadbackOutputData(u8 SlotNo, u8 DesMACID, u8 ConType, u16 *IOLen, u8 *IODATA)
 {
-    CARD(SlotNo);
-    Conn *k;
-    if ((r = find_con(c, DesMACID, ConType, &k))) return r;
-    *IOLen = k->out;
-    memcpy(IODATA, k->data, k->out);
-    return 0;
+    return read_con(SlotNo, DesMACID, ConType, 0, IOLen, IODATA);
 }
 
 /* The input (or output) area: every connection's inputs (or outputs) end to end in scan-list
