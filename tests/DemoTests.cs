@@ -137,6 +137,12 @@ namespace I9124Tests
                 Tick(scan, 2);
                 Tick(scan, 0);
                 Assert.Equal(new object[] { true, false, true, false, false }, scan.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+
+                // A search the card refuses gives the controls back.
+                I9124Api.I9124_CloseModule(0);
+                demo.Click("pbAutoScan");
+                Assert.Equal("Error: SearchAllDevices: 10041", demo.Text("lbErrorMassage"));
+                Assert.True(demo.Get<Button>("pbAutoScan").Enabled);
             }
         }
 
@@ -156,6 +162,14 @@ namespace I9124Tests
                 Assert.Equal(new[] { "5", "Bit-Strobe", "4", "0" }, Row(config, 0));
                 Assert.Equal(new[] { "6", "COS", "2", "2" }, Row(config, 1));
                 Assert.Equal("", demo.Text("lbErrorMassage"));
+
+                // Slot 1's MAC 8 is added as a device, but an explicit-only slave gets no I/O connection.
+                Demo.Answering(DialogResult.Yes, () => demo.Get<ComboBox>("cbxSlotNo").SelectedIndex = 1);
+                demo.Activate();
+                demo.Click("pbAutoScan");
+                Tick(scan, 2);
+                demo.Click("pbAddDevice");
+                Assert.Equal("Error AddIOConnection: MAC ID \"8\" 1052", demo.Text("lbErrorMassage"));
             }
         }
 

@@ -450,6 +450,7 @@ namespace CSharp_I_9124_Demo
             Ret = I9124Api.I9124_ClearAllConfig((byte)SlotNo);
             if (Ret != 0) {
                 SetMessage("Error: ClearAllConfig " + Ret);
+                return;
             }
             dgvConfigureTable.Rows.Clear();
             MessageBox.Show("Clear All Config Success!", "Notice");
@@ -533,6 +534,7 @@ namespace CSharp_I_9124_Demo
             Ret = I9124Api.I9124_SearchAllDevices((byte)SlotNo);
             if (Ret != 0) {
                 SetMessage("Error: SearchAllDevices: " + Ret);
+                SetUiMode("Activate");
                 return;
             }
 
@@ -548,6 +550,7 @@ namespace CSharp_I_9124_Demo
             /* SearchAllDevices Result */
             if (Ret != 0) {
                 SetMessage("Error: SearchAllDevices: " + Ret);
+                SetUiMode("Activate");
                 return;
             }
             else {
@@ -556,6 +559,7 @@ namespace CSharp_I_9124_Demo
             Ret = I9124Api.I9124_GetSearchedDevices((byte)SlotNo, ref TotalCount, DESMacID, ConnectionType, DeviceInputLen, DeviceOutputLen);
             if (Ret != 0) {
                 SetMessage("Error: GetSearchedDevices: " + Ret);
+                SetUiMode("Activate");
                 return;
             }
             // The first entry seeds the comparison, so it counts as a device without changing
@@ -613,6 +617,7 @@ namespace CSharp_I_9124_Demo
             lbScanResult.BackColor = Color.SkyBlue;
             SetUiMode("Activate");
 
+            dgvScanTable.CellContentClick -= new DataGridViewCellEventHandler(this.dgvScanTable_CellContentClick);
             dgvScanTable.CellContentClick += new DataGridViewCellEventHandler(this.dgvScanTable_CellContentClick);
         }
         /// <summary>
@@ -655,11 +660,12 @@ namespace CSharp_I_9124_Demo
             // The two are equal when the MAC ID has a single row or nothing was ticked, so there
             // is nothing to untick.
             if (OldRow == NewRow) return;
-            // Every row between the first and last match is visited, whatever its own MAC ID.
+            // Rows between the first and last match are unticked only when they have the same MAC ID.
             for (int iLoop = OldRow; iLoop <= NewRow; iLoop++)
             {
                 // The cast relies on every scan row being added with false in this column.
-                if (iLoop != CurRow && (Boolean)dgvScanTable.Rows[iLoop].Cells["ScanColumn_No"].Value == true){
+                if (iLoop != CurRow && dgvScanTable.Rows[iLoop].Cells["ScanColumn_MacID"].Value.ToString() == CurRowMacID
+                    && (Boolean)dgvScanTable.Rows[iLoop].Cells["ScanColumn_No"].Value == true){
                     dgvScanTable.Rows[iLoop].Cells["ScanColumn_No"].Value = false;
                 }
             }
@@ -730,6 +736,7 @@ namespace CSharp_I_9124_Demo
                     if(!AddIOConnection(pDesMacId, pConnectionType, pDeviceInputLen, pDeviceOutputLen))
                     {
                         AddDeviceOK = false;
+                        errStr = lbErrorMassage.Text;
                     }
                     pbLoadScanList_Click(pbLoadScanList, EventArgs.Empty);
                 }
