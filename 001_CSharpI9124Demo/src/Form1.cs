@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
