@@ -282,9 +282,9 @@ namespace CSharp_I_9124_Demo
         {
             SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
             Ret = I9124Api.I9124_GetMasterStatus((byte)SlotNo);
-            // Code 1003 is retried with no delay until the card returns another code. The loop
+            // Booting is retried with no delay until the card returns another code. The loop
             // holds the UI thread, so Refresh keeps the message label painted.
-            while (Ret == 1003) {
+            while (Ret == I9124ErrorCode.DNMXS_Booting) {
                 Ret = I9124Api.I9124_GetMasterStatus((byte)SlotNo);
                 lbErrorMassage.Refresh();
             }
@@ -478,23 +478,23 @@ namespace CSharp_I_9124_Demo
                 return;
             }
             for (int i = 0; i < TotalCount; i++) {
-                // Type 0 entries are not listed in the configure table.
-                if (ConnectionType[i] != 0) {
+                // Explicit entries are not listed in the configure table.
+                if (ConnectionType[i] != I9124Api.ConType_Explicit) {
                     do //For Type Switch
                     {
                         switch (ConnectionType[i]) {
-                            case 1:
+                            case I9124Api.ConType_Poll:
                                 Type = "Poll";
                                 break;
-                            case 2:
+                            case I9124Api.ConType_BitStrobe:
                                 // This label is only displayed. SwitchConnectionType parses the
                                 // scan table's text, not this one.
                                 Type = "Bit-Strobe";
                                 break;
-                            case 3:
+                            case I9124Api.ConType_COS:
                                 Type = "COS";
                                 break;
-                            case 4:
+                            case I9124Api.ConType_Cyclic:
                                 Type = "Cyclic";
                                 break;
                             default:
@@ -538,9 +538,9 @@ namespace CSharp_I_9124_Demo
             }
 
             Ret = I9124Api.I9124_IsSearchOK((byte)SlotNo);
-            // 1055 is treated as "search still running". The status is polled about once a second
-            // on the UI thread, with Refresh so the waiting text shows.
-            while (Ret == 1055) {
+            // NowScanning is treated as "search still running". The status is polled about once a
+            // second on the UI thread, with Refresh so the waiting text shows.
+            while (Ret == I9124ErrorCode.DNMXS_NowScanning) {
                 lbScanResult.Text = "Scanning...Please Wait.";
                 lbScanResult.Refresh();
                 Ret = I9124Api.I9124_IsSearchOK((byte)SlotNo);
@@ -570,21 +570,21 @@ namespace CSharp_I_9124_Demo
             for (int i = 0; i < TotalCount; i++) {
                 string connect_type_str = null;
                 switch (ConnectionType[i]) {
-                    case 0:
+                    case I9124Api.ConType_Explicit:
                         connect_type_str = "Explicit";
                         break;
-                    case 1:
+                    case I9124Api.ConType_Poll:
                         connect_type_str = "Poll";
                         break;
-                    case 2:
+                    case I9124Api.ConType_BitStrobe:
                         // SwitchConnectionType matches this exact text for type 2; change both
                         // together.
                         connect_type_str = "Bit-Strope";
                         break;
-                    case 3:
+                    case I9124Api.ConType_COS:
                         connect_type_str = "COS";
                         break;
-                    case 4:
+                    case I9124Api.ConType_Cyclic:
                         connect_type_str = "Cyclic";
                         break;
                     // An unknown connection type ends the method, and the rows added so far stay.
@@ -680,27 +680,27 @@ namespace CSharp_I_9124_Demo
         {
             if (Str == "Poll")
             {
-                return 1;
+                return I9124Api.ConType_Poll;
             }
 
             else if (Str == "Bit-Strope")
                  {
-                return 2;
+                return I9124Api.ConType_BitStrobe;
             }
 
             else if (Str == "COS")
             {
-                return 3;
+                return I9124Api.ConType_COS;
             }
 
             else if (Str == "Cyclic")
             {
-                return 4;
+                return I9124Api.ConType_Cyclic;
             }
 
             else
             {
-                return 0;
+                return I9124Api.ConType_Explicit;
             }
         }
         private void pbAddDevice_Click(object sender, EventArgs e)
@@ -759,17 +759,17 @@ namespace CSharp_I_9124_Demo
             Boolean OK = true;
             SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
 
-            switch (Convert.ToInt32(ConnectionType)) {
-                case 1:
+            switch (ConnectionType) {
+                case I9124Api.ConType_Poll:
                     RPI = 200;
                     break;
-                case 2:
+                case I9124Api.ConType_BitStrobe:
                     RPI = 200;
                     break;
-                case 3:
+                case I9124Api.ConType_COS:
                     RPI = 200;
                     break;
-                case 4:
+                case I9124Api.ConType_Cyclic:
                     RPI = 200;
                     break;
                 default:
