@@ -59,7 +59,7 @@ namespace CSharp_I_9124_Demo
         private void Init()
         {
             // Matches the first baud item, which the constructor selects.
-            BaudRate = UInt32.Parse("125");
+            BaudRate = 125;
             lbMasterStatus.BackColor = Color.White;
             lbFirmwareVer.BackColor = Color.White;
             lbBaudRate_2.BackColor = Color.White;
@@ -164,9 +164,8 @@ namespace CSharp_I_9124_Demo
         /// </summary>
         private void SetMessage(string Mes)
         {
-            String ErrMessage = null;
             if (Mes == "0" || Mes == "") {
-                lbErrorMassage.Text = ErrMessage;
+                lbErrorMassage.Text = null;
             }
             else if (Mes.StartsWith("Error")) {
                 lbErrorMassage.Text = Mes;
@@ -262,15 +261,13 @@ namespace CSharp_I_9124_Demo
             // Items are stored as bytes and parsed back from their text.
             SlotNo = Convert.ToInt32(cbxSlotNo.SelectedItem.ToString());
             Ret = I9124Api.I9124_ActiveModule((byte)SlotNo);
-            {
-                if (Ret == 0) {
-                    lbActivateStatus.Text = "Activate Success!";
-                    lbActivateStatus.BackColor = Color.LightGreen;
-                }
-                else {
-                    SetMessage("Error: ActiveModule " + Ret);
-                    return;
-                }
+            if (Ret == 0) {
+                lbActivateStatus.Text = "Activate Success!";
+                lbActivateStatus.BackColor = Color.LightGreen;
+            }
+            else {
+                SetMessage("Error: ActiveModule " + Ret);
+                return;
             }
             GetMasterStatus();
             GetFirmwareVersion();
@@ -280,7 +277,7 @@ namespace CSharp_I_9124_Demo
         }
         private bool GetMasterStatus()
         {
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_GetMasterStatus((byte)SlotNo);
             // Booting is retried with no delay until the card returns another code. The loop
             // holds the UI thread, so Refresh keeps the message label painted.
@@ -305,18 +302,16 @@ namespace CSharp_I_9124_Demo
         }
         private void GetFirmwareVersion()
         {
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_GetFirmwareVersion((byte)SlotNo);
-            {
-                // Ret is decoded with the same byte split as the DLL version.
-                lbFirmwareVer.Text = string.Format("Firmware Ver: {0:X}.{1:X}", (Ret >> 8) & 0xFF, (Ret & 0xFF));
-                lbFirmwareVer.BackColor = Color.SkyBlue;
-            }
+            // Ret is decoded with the same byte split as the DLL version.
+            lbFirmwareVer.Text = string.Format("Firmware Ver: {0:X}.{1:X}", (Ret >> 8) & 0xFF, (Ret & 0xFF));
+            lbFirmwareVer.BackColor = Color.SkyBlue;
         }
         private bool GetBaudRate()
         {
 
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_GetBaudRate((byte)SlotNo);
 
             lbBaudRate_2.Text = "Baud Rate: ";
@@ -350,7 +345,7 @@ namespace CSharp_I_9124_Demo
         }
         private bool GetMasterID()
         {
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_GetMasterMACID((byte)SlotNo);
             // Values up to 63 are shown as the master MAC ID, and anything larger is treated as an
             // error code.
@@ -359,7 +354,7 @@ namespace CSharp_I_9124_Demo
                 return false;
             }
             else {
-                lbMasterId.Text = $"Master ID: 0x{Ret.ToString("X")}";
+                lbMasterId.Text = $"Master ID: 0x{Ret:X}";
                 lbMasterId.BackColor = Color.SkyBlue;
                 return true;
             }
@@ -411,7 +406,7 @@ namespace CSharp_I_9124_Demo
             // The selected rate is sent before ResetFirmware, and the values read afterwards show
             // what the card reports. A SetBaudRate error is shown, but the reset still runs.
             SetBaudRate();
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_ResetFirmware((byte)SlotNo);
             if (Ret != 0) {
                 SetMessage("Error: ResetFirmware " + Ret);
@@ -430,7 +425,7 @@ namespace CSharp_I_9124_Demo
             // The combo index is sent as the card's baud code, which relies on the same 0/1/2 item
             // order as GetBaudRate.
             int i_BaudRate = cbxBaudRate.SelectedIndex;
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_SetBaudRate((byte)SlotNo, (Byte)i_BaudRate);//0x00:125 0x01:250 0x02:500
             if (Ret != 0) {
                 SetMessage("Error: SetBaudRate" + Ret);
@@ -445,7 +440,7 @@ namespace CSharp_I_9124_Demo
 
             // "0" clears the message, the same as "".
             SetMessage("0");
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_ClearAllConfig((byte)SlotNo);
             if (Ret != 0) {
                 SetMessage("Error: ClearAllConfig " + Ret);
@@ -471,7 +466,7 @@ namespace CSharp_I_9124_Demo
             UInt16[] DeviceOutputLen = new UInt16[100];
             UInt16[] RPI = new UInt16[100];
             string Type = "";
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_GetScanList((byte)SlotNo, ref TotalCount, DESMacID, ConnectionType, DeviceInputLen, DeviceOutputLen, RPI);
             if (Ret != 0) {
                 SetMessage("Error: GetScanList " + Ret);
@@ -526,7 +521,7 @@ namespace CSharp_I_9124_Demo
             Int32 device_cnt = 0;
             Color bgcolor = Color.AliceBlue;
             SetUiMode("Scanning Device");
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             lbScanResult.BackColor = Color.White;
             lbScanResult.Text = "";
             dgvScanTable.Rows.Clear();
@@ -602,7 +597,7 @@ namespace CSharp_I_9124_Demo
                 if (DESMacID[i] != last_macid) {
                     device_cnt++;
                     last_macid = DESMacID[i];
-                    switch (Convert.ToInt32(last_macid) % 3) {
+                    switch (last_macid % 3) {
                         case 0: bgcolor = Color.GreenYellow; break;
                         case 1: bgcolor = Color.AliceBlue; break;
                         case 2: bgcolor = Color.LightPink; break;
@@ -711,10 +706,9 @@ namespace CSharp_I_9124_Demo
             UInt16 pDeviceInputLen, pDeviceOutputLen, pMasterRPI = 2500;
             Boolean AddDeviceOK = true;
             string errStr = null;
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
 
             int RowNum = dgvScanTable.RowCount;
-            int ColumnNum = dgvScanTable.ColumnCount;
             for (int i = 0; i < RowNum; i++)
             {
                 if ((Boolean)dgvScanTable.Rows[i].Cells["ScanColumn_No"].Value == true)
@@ -757,7 +751,7 @@ namespace CSharp_I_9124_Demo
         {
             UInt16 RPI;
             Boolean OK = true;
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
 
             switch (ConnectionType) {
                 case I9124Api.ConType_Poll:
@@ -789,7 +783,7 @@ namespace CSharp_I_9124_Demo
         #region pbRemoveDevice
         private void pbRemoveDevice_Click(object sender, EventArgs e)
         {
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Byte pDesMacId;
             int Rownum = dgvConfigureTable.RowCount;
             for (int i = 0; i < Rownum; i++) {
@@ -816,7 +810,7 @@ namespace CSharp_I_9124_Demo
         private void pbStartAllDevice_Click(object sender, EventArgs e)
         {
             int count = 0;
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
 
             //Reload the dgvConfigureTable to Contain Newly Added Device after Auto Scan
             pbLoadScanList_Click(pbLoadScanList, EventArgs.Empty);
@@ -829,8 +823,7 @@ namespace CSharp_I_9124_Demo
             //Load MACID from dgvConfigureTable to MACID Combobox
             count = dgvConfigureTable.Rows.Count;
             for (int j = 0; j < count; j++) {
-                string cbxRemoteDeviceID_Value = dgvConfigureTable.Rows[j].Cells["ConfigColumn_MACID"].Value.ToString();
-                cbxRemoteDeviceID.Items.Add(cbxRemoteDeviceID_Value);
+                cbxRemoteDeviceID.Items.Add(dgvConfigureTable.Rows[j].Cells["ConfigColumn_MACID"].Value.ToString());
             }
             if (cbxRemoteDeviceID.Items.Count > 0)
                 cbxRemoteDeviceID.SelectedIndex = 0;
@@ -843,7 +836,7 @@ namespace CSharp_I_9124_Demo
         #region pbStopAllDevice
         private void pbStopAllDevice_Click(object sender, EventArgs e)
         {
-            SlotNo = Convert.ToInt32(cbxSlotNo.Text.ToString());
+            SlotNo = Convert.ToInt32(cbxSlotNo.Text);
             Ret = I9124Api.I9124_StopAllDevice((byte)SlotNo);
             if (Ret != 0) {
                 SetMessage("Error: StopAllDevice " + Ret);
@@ -903,17 +896,13 @@ namespace CSharp_I_9124_Demo
                 else if (tmp.Length > 2) {
                     Console.WriteLine("Invalid hex data");
                     MessageBox.Show("Please enter valid hex format.\nEx: 0x00,0x01;", "Notice");
-                    Str = "";
-                    return Str;
+                    return "";
                 }
             }
-            string ret_hex_str = string.Join("", hexArray);
-            return ret_hex_str;
+            return string.Join("", hexArray);
         }
         private Boolean HexStr2ByteArr(String Str, ref Byte[] Arr, ref UInt16 ArrLen)
         {
-            Boolean Success = true;
-
             // ProcessData output always has an even length, so this padding only acts on other
             // input.
             if (Str.Length % 2 != 0) Str = "0" + Str;
@@ -930,7 +919,7 @@ namespace CSharp_I_9124_Demo
                 }
             }
             ArrLen = (UInt16)(Str.Length / 2);
-            return Success;
+            return true;
         }
         /// <summary>
         /// Returns 0x0010 for "0x"-prefixed hex, 0x0001 for text int.TryParse accepts, and 0x0011
@@ -968,9 +957,7 @@ namespace CSharp_I_9124_Demo
         /// </summary>
         public String ByteArr2Str(Byte[] ByteArr, UInt32 ArrLen)
         {
-            String str = new String(System.Text.Encoding.UTF8.GetChars(ByteArr, 0, (int)ArrLen));
-
-            return str;
+            return Encoding.UTF8.GetString(ByteArr, 0, (int)ArrLen);
         }
         private void pbGetAttr_Click(object sender, EventArgs e)
         {
@@ -1009,14 +996,11 @@ namespace CSharp_I_9124_Demo
 
             for (int i = 0; i < ActualDataLen; i++)
             {
-                Int32 x = (Int32)WrittenData[i];
                 // Bytes are not zero-padded, so 0x0A shows as "[0xA]".
-                string hexValue = x.ToString("X");
-                tbGetAttrByte.AppendText($"[0x{hexValue}] ");
+                tbGetAttrByte.AppendText($"[0x{WrittenData[i]:X}] ");
             }
 
-            string str = ByteArr2Str(WrittenData, ActualDataLen);
-            tbGetAttrAscii.Text = str;
+            tbGetAttrAscii.Text = ByteArr2Str(WrittenData, ActualDataLen);
         }
         private Boolean GetAttrInfo(ref Byte DesMacID, ref UInt16 ClassID, ref UInt16 InstanceID, ref Byte AttributeID)
         {
@@ -1048,9 +1032,9 @@ namespace CSharp_I_9124_Demo
             }
             /* FormartChecker */
             try {
-                string Class_Str = tbClassID.Text.ToString();
-                string Instance_Str = tbInstanceID.Text.ToString();
-                string Attribute_Str = tbAttributeID.Text.ToString();
+                string Class_Str = tbClassID.Text;
+                string Instance_Str = tbInstanceID.Text;
+                string Attribute_Str = tbAttributeID.Text;
                 // Each ID is rated 0x0001 (decimal), 0x0010 (0x-prefixed hex) or 0x0011 (neither),
                 // and the three ratings are OR-ed. Only all-decimal (0x0001) or all-hex (0x0010)
                 // passes. A mix such as "0x10", "5", "1" gives 0x0011 and is rejected, and so is
@@ -1161,9 +1145,9 @@ namespace CSharp_I_9124_Demo
             /* FormartChecker */
             try {
                 //*  Get Class and Instance ,Check Data Length */
-                string Class_Str = tbClassID.Text.ToString();
-                string Instance_Str = tbInstanceID.Text.ToString();
-                string Attribute_Str = tbAttributeID.Text.ToString();
+                string Class_Str = tbClassID.Text;
+                string Instance_Str = tbInstanceID.Text;
+                string Attribute_Str = tbAttributeID.Text;
                 // Same OR rule as in GetAttrInfo: the three IDs must be all decimal or all
                 // 0x-prefixed hex.
                 SelectMode = (UInt16)(CheckIDFormat(Class_Str) | CheckIDFormat(Instance_Str) | CheckIDFormat(Attribute_Str));
@@ -1174,7 +1158,7 @@ namespace CSharp_I_9124_Demo
                 }
                 else
                 {
-                    DesMacID = Convert.ToByte(cbxRemoteDeviceID.Text.ToString());
+                    DesMacID = Convert.ToByte(cbxRemoteDeviceID.Text);
                     if (SelectMode == Default)
                     {
                         ClassID = Convert.ToUInt16(Class_Str);
@@ -1189,7 +1173,7 @@ namespace CSharp_I_9124_Demo
                     }
 
                     //*  Convert Data */
-                    string Data_Str = tbSetAttrData.Text.ToString();
+                    string Data_Str = tbSetAttrData.Text;
                     // CheckDataFormat shows its own message box, so none is shown here.
                     SelectMode = CheckDataFormat(Data_Str);
                     if (SelectMode != Success)  
