@@ -210,7 +210,7 @@ namespace CSharp_I_9124_Demo
             lbDllVer.Text = string.Format("DLL Ver: {0:X}.{1:X}", (Ret >> 8) & 0xFF, (Ret & 0xFF));
         }
 
-        #region run present
+        #region cbxBaudRate_SelectedIndexChanged
         /// <summary>
         /// Only records the chosen rate. The card is changed by SetBaudRate during a firmware
         /// reset. Re-selecting the current rate returns before the notice.
@@ -620,8 +620,8 @@ namespace CSharp_I_9124_Demo
         /// </summary>
         private void dgvScanTable_CellContentClick(Object Sender, DataGridViewCellEventArgs e)
         {
-            int OldRow = -1;
-            int NewRow = -1;
+            int FirstRow = -1;
+            int LastRow = -1;
             int RowNum;
             int CurRow = -1;
             string CurRowMacID = "";
@@ -646,16 +646,16 @@ namespace CSharp_I_9124_Demo
             for (int iLoop = 0; iLoop < RowNum; iLoop++) {
                 if (dgvScanTable.Rows[iLoop].Cells["ScanColumn_MacID"].Value.ToString() == CurRowMacID)
                 {
-                    if (OldRow == -1) OldRow = iLoop;
-                    NewRow = iLoop;
+                    if (FirstRow == -1) FirstRow = iLoop;
+                    LastRow = iLoop;
                 }
 
             }
             // The two are equal when the MAC ID has a single row or nothing was ticked, so there
             // is nothing to untick.
-            if (OldRow == NewRow) return;
+            if (FirstRow == LastRow) return;
             // Rows between the first and last match are unticked only when they have the same MAC ID.
-            for (int iLoop = OldRow; iLoop <= NewRow; iLoop++)
+            for (int iLoop = FirstRow; iLoop <= LastRow; iLoop++)
             {
                 // The cast relies on every scan row being added with false in this column.
                 if (iLoop != CurRow && dgvScanTable.Rows[iLoop].Cells["ScanColumn_MacID"].Value.ToString() == CurRowMacID
@@ -965,7 +965,7 @@ namespace CSharp_I_9124_Demo
             UInt16 Class = 0, Instance = 0;
             Byte Attribute = 0;
 
-            Byte[] WrittenData = new Byte[512];
+            Byte[] ReadData = new Byte[512];
             UInt16 ActualDataLen = 0;
             tbGetAttrAscii.Text = "";
             tbGetAttrByte.Text = "";
@@ -987,7 +987,7 @@ namespace CSharp_I_9124_Demo
                 tbGetAttrByte.Text = "Error: IsGetAttributeOK " + Ret;
                 return;
             }
-            Ret = I9124Api.I9124_GetAttributeValue((byte)SlotNo, DesMacId, ref ActualDataLen, WrittenData);
+            Ret = I9124Api.I9124_GetAttributeValue((byte)SlotNo, DesMacId, ref ActualDataLen, ReadData);
             if (Ret != 0)
             {
                 tbGetAttrByte.Text = "Error: GetAttributeValue " + Ret;
@@ -997,10 +997,10 @@ namespace CSharp_I_9124_Demo
             for (int i = 0; i < ActualDataLen; i++)
             {
                 // Bytes are not zero-padded, so 0x0A shows as "[0xA]".
-                tbGetAttrByte.AppendText($"[0x{WrittenData[i]:X}] ");
+                tbGetAttrByte.AppendText($"[0x{ReadData[i]:X}] ");
             }
 
-            tbGetAttrAscii.Text = ByteArr2Str(WrittenData, ActualDataLen);
+            tbGetAttrAscii.Text = ByteArr2Str(ReadData, ActualDataLen);
         }
         private Boolean GetAttrInfo(ref Byte DesMacID, ref UInt16 ClassID, ref UInt16 InstanceID, ref Byte AttributeID)
         {
